@@ -13,7 +13,7 @@ public class Hote
     public const float PAS = 0.02f;
     //Frames entre "exploser" et la fin de l'animation d'explosion
     private const int FRAMES_ANIMATION = 20;
-    //Distance a laquelle un debris touche le joueur
+    //Distance à laquelle un débris touche le joueur
     private const float RAYON_JOUEUR = 0.8f;
 
     public ControleJoueur joueur;
@@ -165,7 +165,7 @@ public class Hote
     }
 
     /// <summary>
-    /// Clique le bouton du panel affiche
+    /// Clique le bouton du panel affiché
     /// </summary>
     public void Cliquer()
     {

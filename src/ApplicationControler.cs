@@ -18,7 +18,7 @@ public class ApplicationControler
     }
 
     /// <summary>
-    /// Charger la scene d'un stage, qui devient le stage courant
+    /// Charger la scène d'un stage, qui devient le stage courant
     /// </summary>
     public void LoadScene(Data.StageId stage)
     {
@@ -27,7 +27,7 @@ public class ApplicationControler
     }
 
     /// <summary>
-    /// Noter le stage courant comme termine correctement
+    /// Noter le stage courant comme terminé correctement
     /// </summary>
     public void StageFinishedCorrectly()
     {

@@ -14,7 +14,7 @@ public class AsteroidSoundControler : MonoBehaviour
         DEPLAC_DROITE
     }
 
-    [Tooltip("Un son par SoundFx, dans l'ordre de l'enumeration")]
+    [Tooltip("Un son par SoundFx, dans l'ordre de l'énumération")]
     public AudioClip[] sons;
 
     private static AsteroidSoundControler instance;
@@ -30,7 +30,7 @@ public class AsteroidSoundControler : MonoBehaviour
     }
 
     /// <summary>
-    /// Regler la balance de -100 (gauche) a 100 (droite)
+    /// Régler la balance de -100 (gauche) à 100 (droite)
     /// </summary>
     public void SetPan(int pourcent, GameObject go)
     {

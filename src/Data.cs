@@ -1,5 +1,5 @@
 /// <summary>
-/// Donnees communes de l'application
+/// Données communes de l'application
 /// </summary>
 public static class Data
 {

@@ -34,7 +34,7 @@ public class LogControler
     }
 
     /// <summary>
-    /// Ouvrir le log en ecriture
+    /// Ouvrir le log en écriture
     /// </summary>
     public void StartLog(string nom, Mode mode)
     {
@@ -43,15 +43,15 @@ public class LogControler
     }
 
     /// <summary>
-    /// Ecrire le debut d'une partie du stage
+    /// Écrire le début d'une partie du stage
     /// </summary>
     public void StartGame(Data.StageId stage)
     {
-        fichier.WriteLine(System.DateTime.Now.ToString("s") + " Debut de la partie " + stage);
+        fichier.WriteLine(System.DateTime.Now.ToString("s") + " Début de la partie " + stage);
     }
 
     /// <summary>
-    /// Fermer le log; sans effet s'il est deja ferme
+    /// Fermer le log, sans effet s'il est déjà fermé
     /// </summary>
     public void StopLog()
     {

@@ -9,7 +9,7 @@ using UnityEngine;
 public class Statistiques : MonoBehaviour
 {
     /// <summary>
-    /// Une explosion, son signal et la reaction qu'elle a recue
+    /// Une explosion, son signal et la réaction qu'elle a reçue
     /// </summary>
     private class Explosion
     {
@@ -17,9 +17,9 @@ public class Statistiques : MonoBehaviour
         public bool droite;
         public float tempsSon;
         public float temps;
-        //Reaction ou reaction manquee
+        //Réaction ou réaction manquée
         public bool repondue;
-        //Temps de reaction depuis le signal, null si manquee
+        //Temps de réaction depuis le signal, null si manquée
         public float? reaction;
         public bool reussite;
     }
@@ -50,7 +50,7 @@ public class Statistiques : MonoBehaviour
     }
 
     /// <summary>
-    /// Noter le signal de la prochaine explosion, d'ou se mesure le temps de reaction
+    /// Noter le signal de la prochaine explosion, d'où se mesure le temps de réaction
     /// </summary>
     public void addSound(float temps, int etat, bool droite)
     {
@@ -87,7 +87,7 @@ public class Statistiques : MonoBehaviour
     /// <summary>
     /// Only the first reaction to the latest explosion counts; every one gets its time since the cue.
     /// </summary>
-    /// <returns>Le temps de reaction en secondes</returns>
+    /// <returns>Le temps de réaction en secondes</returns>
     public float addReaction(bool reussite, float temps)
     {
         Explosion derniere = explosions[explosions.Count - 1];
@@ -110,7 +110,7 @@ public class Statistiques : MonoBehaviour
     }
 
     /// <summary>
-    /// Moyenne des temps de reaction, 0 sans reaction
+    /// Moyenne des temps de réaction, 0 sans réaction
     /// </summary>
     public float getMoyenne()
     {
@@ -128,7 +128,7 @@ public class Statistiques : MonoBehaviour
     }
 
     /// <summary>
-    /// La derniere explosion sans reaction compte comme manquee, donc un echec
+    /// La dernière explosion sans réaction compte comme manquée, donc un échec
     /// </summary>
     public void possibleEchec()
     {
@@ -141,7 +141,7 @@ public class Statistiques : MonoBehaviour
     }
 
     /// <summary>
-    /// La reaction a la derniere explosion devient un echec, manquee s'il n'y en avait pas
+    /// La réaction à la dernière explosion devient un échec, manquée s'il n'y en avait pas
     /// </summary>
     public void echecDerniereReaction()
     {
@@ -155,7 +155,7 @@ public class Statistiques : MonoBehaviour
     }
 
     /// <summary>
-    /// Ecrire les resultats dans Application.persistentDataPath : une ligne par explosion, puis les totaux
+    /// Écrire les résultats dans Application.persistentDataPath : une ligne par explosion, puis les totaux
     /// </summary>
     public void upload()
     {

@@ -58,14 +58,13 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Stops duration seconds of game time after Play.
+    /// Stops half a second of game time after Play.
     /// </summary>
     public class ParticleSystem : Component
     {
-        public float duration = 0.5f;
         private float fin;
 
-        public void Play() { fin = Time.time + duration; }
+        public void Play() { fin = Time.time + 0.5f; }
 
         public bool isStopped { get { return Time.time >= fin; } }
     }

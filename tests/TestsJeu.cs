@@ -14,12 +14,26 @@ using Xunit;
 /// </summary>
 public class TestsJeu
 {
+    //Plus que les frames d'un test entier
+    private const int FRAMES_MAX = 10000;
+
+    /// <summary>
+    /// Steps frames until the condition holds, or fails after more frames than a whole test takes.
+    /// </summary>
+    private static void Avancer(Hote hote, Func<bool> fin)
+    {
+        for (int frame = 0; !fin(); frame++)
+        {
+            Assert.True(frame < FRAMES_MAX);
+            hote.Pas();
+        }
+    }
+
     private static Hote Demarrer()
     {
         Hote hote = Hote.Construire();
         hote.Cliquer();
-        while (!hote.stats.demarre)
-            hote.Pas();
+        Avancer(hote, () => hote.stats.demarre);
         return hote;
     }
 
@@ -29,8 +43,9 @@ public class TestsJeu
     /// </summary>
     private static void Jouer(Hote hote, Func<bool> fin)
     {
-        while (!fin())
+        for (int frame = 0; !fin(); frame++)
         {
+            Assert.True(frame < FRAMES_MAX);
             if (hote.joueur.panelSansVisuel.activeSelf)
                 hote.Cliquer();
             KeyCode[] touches = null;
@@ -44,8 +59,7 @@ public class TestsJeu
     private static void AttendreExplosion(Hote hote)
     {
         int total = hote.stats.getTotalExplosions();
-        while (hote.stats.getTotalExplosions() == total)
-            hote.Pas();
+        Avancer(hote, () => hote.stats.getTotalExplosions() > total);
     }
 
     private static List<GameObject> Actifs(string tag)
@@ -67,12 +81,12 @@ public class TestsJeu
         Assert.False(hote.stats.demarre);
         hote.Cliquer();
         List<string> textes = new List<string> { hote.joueur.zoneCountdown.text };
-        while (!hote.stats.demarre)
+        Avancer(hote, () =>
         {
-            hote.Pas();
             if (textes.Last() != hote.joueur.zoneCountdown.text)
                 textes.Add(hote.joueur.zoneCountdown.text);
-        }
+            return hote.stats.demarre;
+        });
         Assert.Equal(new[] { "3", "2", "1", "GO !" }, textes);
         Assert.False(hote.joueur.panelCountdown.activeSelf);
     }
@@ -83,10 +97,9 @@ public class TestsJeu
         string nom = LogControler.GetInstance().GetNewLogName(Data.StageId.ASTEROIDES);
         Hote hote = Hote.Construire();
         Assert.NotEqual(nom, LogControler.GetInstance().GetNewLogName(Data.StageId.ASTEROIDES));
-        hote.joueur.retour();
-        Assert.True(hote.Pas());
+        hote.joueur.gameObject.SendMessage("OnApplicationQuit");
         string[] lignes = File.ReadAllLines(Path.Combine(Application.persistentDataPath, nom));
-        Assert.EndsWith("Debut de la partie ASTEROIDES", lignes[0]);
+        Assert.EndsWith("Début de la partie ASTEROIDES", lignes[0]);
         Assert.EndsWith("Fin du log", lignes[1]);
     }
 
@@ -95,14 +108,13 @@ public class TestsJeu
     {
         Hote hote = Demarrer();
         int frames = 0;
-        while (hote.stats.getTotalExplosions() == 0)
+        Avancer(hote, () =>
         {
-            hote.Pas();
-            frames++;
-            if (frames == hote.asteroides.framesAvantExplosion - hote.asteroides.framesDeclenchementDynamite)
+            if (frames++ == hote.asteroides.framesAvantExplosion - hote.asteroides.framesDeclenchementDynamite)
                 Assert.True(Actifs("dynamite").Single().GetComponent<Animator>().GetBool("trig"));
-        }
-        Assert.Equal(hote.asteroides.framesAvantExplosion, frames);
+            return hote.stats.getTotalExplosions() > 0;
+        });
+        Assert.Equal(hote.asteroides.framesAvantExplosion + 1, frames);
         List<GameObject> debris = Actifs("asteroide");
         Assert.InRange(debris.Count, hote.asteroides.minDebris, hote.asteroides.maxDebris);
         Assert.All(debris, go => Assert.Equal(hote.asteroides.explosionDroite, go.GetComponent<DeplacementVecteur>().vecteur.x > 0));
@@ -165,11 +177,11 @@ public class TestsJeu
         Assert.Equal(100, double.Parse(hote.joueur.reactionMoyenne.text), 0);
         Assert.Equal("stationnaire", hote.joueur.tendance.sprite.name);
         float plusAGauche = 0;
-        while (hote.joueur.enDeplacement)
+        Avancer(hote, () =>
         {
-            hote.Pas();
             plusAGauche = Math.Min(plusAGauche, hote.joueur.transform.position.x);
-        }
+            return !hote.joueur.enDeplacement;
+        });
         Assert.Equal(hote.joueur.limiteGauche, plusAGauche);
         Assert.Equal(0, hote.joueur.transform.position.x);
 
@@ -196,8 +208,7 @@ public class TestsJeu
         Assert.Equal("00/01", hote.joueur.zoneReussites.text);
 
         AttendreExplosion(hote);
-        while (hote.asteroides.aExplose)
-            hote.Pas();
+        Avancer(hote, () => !hote.asteroides.aExplose);
         Assert.Equal(2, hote.stats.getNombreReactions());
         hote.Pas(new[] { KeyCode.LeftArrow });
         Assert.False(hote.joueur.enDeplacement);

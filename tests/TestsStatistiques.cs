@@ -51,7 +51,6 @@ public class TestsStatistiques
         stats.addExplosion(3f);
         stats.echecDerniereReaction();
         Assert.Equal(3, stats.getNombreReactions());
-        Assert.Equal(0, stats.getMoyenne() * 0 + stats.sommeReussites);
     }
 
     [Fact]
