@@ -67,9 +67,19 @@ public class TestsJeu
         return SceneManager.GetActiveScene().GetRootGameObjects().Where(go => go.activeSelf && go.tag == tag).ToList();
     }
 
-    private static string[] Resultats()
+    /// <summary>
+    /// The lines of the latest results file, which must be written since that time.
+    /// </summary>
+    private static string[] Resultats(DateTime depuis)
     {
-        return File.ReadAllLines(new DirectoryInfo(Application.persistentDataPath).GetFiles("resultats_*.csv").OrderBy(f => f.LastWriteTimeUtc).Last().FullName);
+        FileInfo fichier = new DirectoryInfo(Application.persistentDataPath).GetFiles("resultats_*.csv").OrderBy(f => f.LastWriteTimeUtc).Last();
+        Assert.True(fichier.LastWriteTimeUtc >= depuis);
+        return File.ReadAllLines(fichier.FullName);
+    }
+
+    private static void Invisibles()
+    {
+        Assert.All(Actifs("asteroide").Concat(Actifs("dynamite")).Concat(Actifs("explosion")), go => Assert.False(go.GetComponent<SpriteRenderer>().enabled));
     }
 
     [Fact]
@@ -128,6 +138,7 @@ public class TestsJeu
     [Fact]
     public void SeriesEtSignaux()
     {
+        DateTime debut = DateTime.UtcNow.AddSeconds(-1);
         Hote hote = Demarrer();
         TextWriter console = Console.Out;
         StringWriter sortie = new StringWriter();
@@ -146,8 +157,9 @@ public class TestsJeu
         });
         Console.SetOut(console);
 
-        int[] etats = Resultats().Skip(1).Take(50).Select(ligne => int.Parse(ligne.Split(';')[0])).ToArray();
-        string[] sens = Resultats().Skip(1).Take(50).Select(ligne => ligne.Split(';')[1]).ToArray();
+        string[][] lignes = Resultats(debut).Skip(1).Take(50).Select(ligne => ligne.Split(';')).ToArray();
+        int[] etats = lignes.Select(champs => int.Parse(champs[0])).ToArray();
+        string[] sens = lignes.Select(champs => champs[1]).ToArray();
         Assert.All(etats.Take(10), etat => Assert.Equal(Etats.ENTRAINEMENT, etat));
         Assert.Equal(Enumerable.Repeat("droite", 5).Concat(Enumerable.Repeat("gauche", 5)), sens.Take(10));
         for (int serie = 1; serie < 5; serie++)
@@ -258,21 +270,24 @@ public class TestsJeu
         hote.Cliquer();
         Assert.False(hote.joueur.GetComponent<SpriteRenderer>().enabled);
         Assert.True(hote.joueur.panelCountdown.activeSelf);
+        Jouer(hote, () => Actifs("dynamite").Count > 0);
+        Invisibles();
         Jouer(hote, () => hote.stats.getTotalExplosions() == 41);
-        Assert.All(Actifs("asteroide").Concat(Actifs("explosion")), go => Assert.False(go.GetComponent<SpriteRenderer>().enabled));
+        Invisibles();
     }
 
     [Fact]
     public void FinDuTest()
     {
         string log = LogControler.GetInstance().GetNewLogName(Data.StageId.ASTEROIDES);
+        DateTime debut = DateTime.UtcNow.AddSeconds(-1);
         Hote hote = Demarrer();
         Jouer(hote, () => false);
         Assert.True(hote.joueur.panelFin.activeSelf);
         Assert.Equal("MENU", SceneManager.GetActiveScene().name);
         Assert.True(ApplicationControler.GetInstance().IsStageFinished(Data.StageId.ASTEROIDES));
         Assert.InRange(Time.realtimeSinceStartup - hote.stats.getTempsDerniereExplosion(), hote.stats.getTempsEntreDeuxDerniersExplosions(), hote.stats.getTempsEntreDeuxDerniersExplosions() + 0.03f);
-        string[] resultats = Resultats();
+        string[] resultats = Resultats(debut);
         Assert.Equal(1 + 50 + 4, resultats.Length);
         Assert.Equal("reussites;" + hote.stats.sommeReussites, resultats[53]);
         Assert.Equal(hote.stats.sommeReussites, resultats.Skip(1).Take(50).Count(ligne => ligne.EndsWith(";1")));
@@ -297,6 +312,7 @@ public class TestsJeu
         Hote hote = Hote.Construire();
         ReserveGameObjects reserve = hote.reserve;
         int dynamites = SceneManager.GetActiveScene().GetRootGameObjects().Count(go => go.tag == "dynamite");
+        Assert.Equal(reserve.incrementDynamite + 1, dynamites);
         for (int i = 0; i < reserve.incrementDynamite; i++)
             reserve.obtenir("dynamite", Vector3.zero);
         GameObject dynamite = reserve.obtenir("dynamite", new Vector3(1, 2), Quaternion.Euler(0, 0, 90), 0.5f);
