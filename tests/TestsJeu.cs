@@ -197,11 +197,13 @@ public class TestsJeu
         Assert.Equal(hote.joueur.limiteGauche, plusAGauche);
         Assert.Equal(0, hote.joueur.transform.position.x);
 
+        // A debris may have hit the player since; the touch adds one success all the same.
         AttendreExplosion(hote);
+        int reussites = hote.stats.sommeReussites;
         for (int i = 0; i < 2; i++)
             hote.Pas();
         hote.Pas(null, new Touch { position = new Vector2(100, 360) });
-        Assert.Equal("02/02", hote.joueur.zoneReussites.text);
+        Assert.Equal(reussites + 1, hote.stats.sommeReussites);
         Assert.Equal(60, double.Parse(hote.joueur.reactionMoyenne.text), 0);
         Assert.Equal("baisse", hote.joueur.tendance.sprite.name);
     }
