@@ -17,6 +17,12 @@ public class TestsJeu
     //Plus que les frames d'un test entier
     private const int FRAMES_MAX = 10000;
 
+    static TestsJeu()
+    {
+        // The tests' logs and results go to a folder of their own, not to the player's.
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateTempSubdirectory("asteroides").FullName);
+    }
+
     /// <summary>
     /// Steps frames until the condition holds, or fails after more frames than a whole test takes.
     /// </summary>
