@@ -33,10 +33,22 @@ public class Statistiques : MonoBehaviour
 
     public bool demarre { get; set; }
 
-    public int sommeReussites { get; private set; }
+    /// <summary>
+    /// Nombre d'explosions dont la réaction est une réussite
+    /// </summary>
+    public int sommeReussites
+    {
+        get
+        {
+            int nombre = 0;
+            foreach (Explosion explosion in explosions)
+                if (explosion.reussite)
+                    nombre++;
+            return nombre;
+        }
+    }
 
     private List<Explosion> explosions;
-    private int nombreReactions;
 
     //Dernier signal, repris par l'explosion suivante
     private float tempsSon;
@@ -97,16 +109,20 @@ public class Statistiques : MonoBehaviour
             derniere.repondue = true;
             derniere.reaction = reaction;
             derniere.reussite = reussite;
-            nombreReactions++;
-            if (reussite)
-                sommeReussites++;
         }
         return reaction;
     }
 
+    /// <summary>
+    /// Nombre d'explosions qui ont une réaction ou une réaction manquée
+    /// </summary>
     public int getNombreReactions()
     {
-        return nombreReactions;
+        int nombre = 0;
+        foreach (Explosion explosion in explosions)
+            if (explosion.repondue)
+                nombre++;
+        return nombre;
     }
 
     /// <summary>
@@ -132,12 +148,7 @@ public class Statistiques : MonoBehaviour
     /// </summary>
     public void possibleEchec()
     {
-        Explosion derniere = explosions[explosions.Count - 1];
-        if (!derniere.repondue)
-        {
-            derniere.repondue = true;
-            nombreReactions++;
-        }
+        explosions[explosions.Count - 1].repondue = true;
     }
 
     /// <summary>
@@ -145,12 +156,7 @@ public class Statistiques : MonoBehaviour
     /// </summary>
     public void echecDerniereReaction()
     {
-        Explosion derniere = explosions[explosions.Count - 1];
-        if (derniere.reussite)
-        {
-            derniere.reussite = false;
-            sommeReussites--;
-        }
+        explosions[explosions.Count - 1].reussite = false;
         possibleEchec();
     }
 
@@ -167,7 +173,7 @@ public class Statistiques : MonoBehaviour
                 fichier.WriteLine(explosion.etat + ";" + (explosion.droite ? "droite" : "gauche") + ";"
                     + (explosion.reaction.HasValue ? (explosion.reaction.Value * 1000).ToString("0.00") : "aucune") + ";" + (explosion.reussite ? 1 : 0));
             fichier.WriteLine("explosions;" + explosions.Count);
-            fichier.WriteLine("reactions;" + nombreReactions);
+            fichier.WriteLine("reactions;" + getNombreReactions());
             fichier.WriteLine("reussites;" + sommeReussites);
             fichier.WriteLine("moyenne_ms;" + (getMoyenne() * 1000).ToString("0.00"));
         }
