@@ -314,11 +314,14 @@ public class ControleAsteroides : MonoBehaviour
         //Si premiere explo
         if (premiereExplosionCachee) {
             // After the explanation pause, the spawn timer restarts and pending asteroids go back
-            // to the start so the hidden series begins from the top.
+            // to the start with their dynamite and a full countdown so the hidden series begins
+            // from the top.
             premiereExplosionCachee = false;
             frameCreationDernierAsteroide = 0;
             foreach (GameObject go in asteroides) {
                 go.transform.position = position;
+                dynamites[go].transform.position = position + Vector3.up;
+                framesRestantes[go] = framesAvantExplosion;
             }
         }
 

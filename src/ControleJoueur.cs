@@ -188,9 +188,9 @@ public class ControleJoueur : MonoBehaviour
         if (!enDeplacement)
         {
             bool gauche = false, droite = false;
-            // Touches are ignored until the first explosion; the screen centre at x = 0 splits
-            // left from right.
-            if (Input.touchCount > 0 && (stats.getTotalExplosions() > 0))
+            // Touches are ignored until the first explosion, and a finger kept on the screen counts
+            // once; the screen centre at x = 0 splits left from right.
+            if (Input.touchCount > 0 && (stats.getTotalExplosions() > 0) && Input.GetTouch(0).phase == TouchPhase.Began)
             {
                 Touch touch = Input.GetTouch(0);
                 

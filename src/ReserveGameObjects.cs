@@ -174,10 +174,12 @@ public class ReserveGameObjects : MonoBehaviour
     /// </summary>
     public void liberer(string type)
     {
-        // Unlike rendre, this leaves scale and rotation as they were.
+        // Like rendre, resets scale and rotation.
         foreach (GameObject go in utilises[type])
         {
             go.SetActive(false);
+            go.transform.localScale = Vector3.one;
+            go.transform.localRotation = Quaternion.identity;
             disponibles[type].Enqueue(go);
         }
         utilises[type].Clear();

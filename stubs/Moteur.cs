@@ -28,9 +28,12 @@ namespace UnityEngine
 
     public enum KeyCode { LeftArrow, RightArrow, Escape, P }
 
+    public enum TouchPhase { Began, Stationary }
+
     public struct Touch
     {
         public Vector2 position { get; set; }
+        public TouchPhase phase { get; set; }
     }
 
     /// <summary>

@@ -212,6 +212,12 @@ public class TestsJeu
         Assert.Equal(reussites + 1, hote.stats.sommeReussites);
         Assert.Equal(60, double.Parse(hote.joueur.reactionMoyenne.text), 0);
         Assert.Equal("baisse", hote.joueur.tendance.sprite.name);
+
+        // The finger kept on the screen until the player is back starts no other move.
+        for (int i = 0; i < 30; i++)
+            hote.Pas(null, new Touch { position = new Vector2(100, 360), phase = TouchPhase.Stationary });
+        Assert.False(hote.joueur.enDeplacement);
+        Assert.Equal(60, double.Parse(hote.joueur.reactionMoyenne.text), 0);
     }
 
     [Fact]
