@@ -413,9 +413,9 @@ public class ControleAsteroides : MonoBehaviour
             
             if (explosionDroite)
             {
-                // Subtracting -1 moves the inner limit one unit right; the else branch moves it
-                // one unit left, so debris stays on the chosen side.
-                limiteGaucheV.x -= -1;
+                // The inner limit moves one unit right here and one unit left in the else
+                // branch, so debris stays on the chosen side.
+                limiteGaucheV.x += 1;
                 limiteDroiteV = limiteDroite;
                 creationDebris(debut, limiteGaucheV, limiteDroiteV);
             }
@@ -427,10 +427,10 @@ public class ControleAsteroides : MonoBehaviour
             }
             
             // Turns the explosion sprite toward the middle of the debris fan.
-            Quaternion rotation = Quaternion.FromToRotation(Vector2.right, (( (Vector3)limiteDroiteV + limiteGaucheV ) / 2) - debut);
+            Quaternion rotation = Quaternion.FromToRotation(Vector2.right, ((limiteDroiteV + limiteGaucheV) / 2) - debut);
 
             //On décale un peu le départ de l'explosion
-            debut += 2 * ((debut - ( (Vector3)limiteDroiteV + limiteGaucheV ) / 2)).normalized;
+            debut += 2 * ((debut - (limiteDroiteV + limiteGaucheV) / 2)).normalized;
 
             explosion = reserve.obtenir("explosion", debut, rotation, 1f);
             explosion.GetComponent<SpriteRenderer>().enabled = ((etatCourant & Etats.SANS_VISUEL) == 0); 
