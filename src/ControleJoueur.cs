@@ -194,7 +194,7 @@ public class ControleJoueur : MonoBehaviour
             {
                 Touch touch = Input.GetTouch(0);
                 
-                 Vector3 position = Camera.main.ScreenToWorldPoint(touch.position);
+                Vector3 position = Camera.main.ScreenToWorldPoint(touch.position);
                 gauche = (position.x < 0);
                 droite = (position.x > 0);
             }
@@ -211,7 +211,7 @@ public class ControleJoueur : MonoBehaviour
                 // recorded.
                 if(!controleurAsteroides.aExplose)
                     return;
-                                    temps = Time.realtimeSinceStartup;
+                temps = Time.realtimeSinceStartup;
                 explosionDroite = controleurAsteroides.explosionDroite;
                 // addReaction receives the opposite of the move direction, for left
                 // explosionDroite and for right its negation; its return value is shown as the
